@@ -7,12 +7,6 @@ public struct SetSprites
     public Sprite bodySprite, armLSprite, armRSprite;
 }
 
-[System.Serializable]
-public struct EyesSprites
-{
-	public Sprite eyeR, eyeL;
-}
-
 public class GameControl : MonoBehaviour
 {
 	public static GameControl Instance;
@@ -98,7 +92,7 @@ public class GameControl : MonoBehaviour
         // Close edit char menu
         changeRoom.SetActive (false);
 
-        if (PlayerPrefs.GetInt("musicOn") == 1)
+        if (PlayerPrefs.GetInt("musicOn") == 0)
         {
             AudioManager.Instance.EnableAudio();
         }

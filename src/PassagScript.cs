@@ -43,7 +43,44 @@ public class PassagScript : MonoBehaviour
 
     #region phone and sns init and checks
 
-    public void Init(bool hasSms, bool hasCall, string callTag, bool isThinking) { }
+    public void Init(bool hasSms, bool hasCall, string callTag, bool isThinking) {
+        //links point at the sibling passages they name
+        linkRefs = new GameObject[links.Length];
+        for (int i = 0; i < links.Length; i++) {
+            linkRefs[i] = transform.parent.Find(links[i]).gameObject;
+        }
+
+        //one link or none is a dialogue, more are options
+        if (links.Length < 2) {
+            Destroy(optionsHolder);
+        }
+        else {
+            for (int i = 0; i < options.Length; i++) {
+                if (i < links.Length) {
+                    options[i].text = links[i];
+                }
+                else {
+                    Destroy(options[i].transform.parent.gameObject);
+                }
+            }
+        }
+
+        charNameDisplay.text = charName;
+        contentDisplay.text = string.Empty;
+
+        //phone and door sounds ring while the passage shows
+        if (callTag == "INCOMING") { OnStartEvent.AddListener(IncomingCall); }
+        else if (callTag == "OUTGOING") { OnStartEvent.AddListener(OutgoingCall); }
+        else if (callTag == "SCHOOLRINGING") { OnStartEvent.AddListener(SchoolRing); }
+        else if (callTag == "KNOCKING") { OnStartEvent.AddListener(Knocking); }
+        if (callTag != string.Empty) {
+            OnDisableEvent.AddListener(StopRinging);
+        }
+
+        if (isThinking) {
+            emotion = "THINKING";
+        }
+    }
 
     #endregion
 

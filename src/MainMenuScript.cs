@@ -909,6 +909,7 @@ public class MainMenuScript : MonoBehaviour
 		chapterMenu.SetActive(true);
 		flareEffect.SetActive(false);
 		mainMenuEffect.SetActive(false);
+		NativeADControl.ShowBookAds();
 	}
 
 	public void CloseChaptersMenu()

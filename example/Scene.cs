@@ -206,44 +206,12 @@ public static class Scene
         foreach (System.Reflection.FieldInfo f in typeof(AudioManager).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
             f.SetValue(audio, Clip(f.Name));
         audio.flipSnds = new[] { Clip("flip1"), Clip("flip2") };
+        audio.musicAsrc.clip = audio.mainMenuAudio;
 
         RefScript story = Story(root);
         CharacterScript inna = story.innaChar.GetComponent<CharacterScript>();
         GameObject[] innaHairs = Objs("Hair", story.innaChar, 3);
         GameObject[] innaLips = Objs("Lips", story.innaChar, 3);
-
-        // The change room, with the dress-up preview of the main character.
-        GameObject room = Obj("ChangeRoom", root);
-        GameControl game = room.AddComponent<GameControl>();
-        room.AddComponent<ChangeroomSoundControl>();
-        game.changeRoom = room;
-        game.outfits = new[] { Clothes("Outfit0"), Clothes("Outfit1"), Clothes("Outfit2") };
-        game.eyes = Enumerable.Range(0, 3).Select(i => new EyesSprites { eyeL = new Sprite("Eye" + i + "L"), eyeR = new Sprite("Eye" + i + "R") }).ToArray();
-        game.previewChar = Character("Preview", room, true);
-        game.previewHairs = Objs("Hair", game.previewChar.gameObject, 3);
-        game.previewLips = Objs("Lips", game.previewChar.gameObject, 3);
-        game.previewEyeLRend = Obj("EyeL", game.previewChar.gameObject).AddComponent<SpriteRenderer>();
-        game.previewEyeRRend = Obj("EyeR", game.previewChar.gameObject).AddComponent<SpriteRenderer>();
-        game.mainChar = inna;
-        game.mainCharHairs = innaHairs;
-        game.mainCharLips = innaLips;
-        game.mainCharEyeLRend = Obj("EyeL", story.innaChar).AddComponent<SpriteRenderer>();
-        game.mainCharEyeRRend = Obj("EyeR", story.innaChar).AddComponent<SpriteRenderer>();
-        game.activeButton = new Sprite("TabActive");
-        game.inactiveButton = new Sprite("TabInactive");
-        string[] tabNames = { "Hair", "Outfit", "Lips" };
-        game.buttons = tabNames.Select(n => Picture(n + "TabButton", room)).ToArray();
-        game.tabs = tabNames.Select(n => Obj(n + "Tab", room)).ToArray();
-        for (int t = 0; t < 3; t++)
-        {
-            ChangeMenuItemSwap swap = Obj(tabNames[t] + "Swap", game.tabs[t]).AddComponent<ChangeMenuItemSwap>();
-            swap.items = Objs(tabNames[t] + "Item", swap.gameObject, 3);
-            swap.isHair = t == 0;
-            swap.isOutfit = t == 1;
-            swap.isLips = t == 2;
-        }
-        Objs("EyesButton", game.tabs[2], 3);
-        Label("Continue", room, "Continue", "CONTINUE");
 
         // The menus.
         GameObject canvas = Obj("Canvas", root);
@@ -332,6 +300,40 @@ public static class Scene
         Objs("Part", window, 4);
         Label("Amount", window, "");
 
+        // The change room, with the dress-up preview of the main character (GameControl starts
+        // after MainMenuScript).
+        GameObject room = Obj("ChangeRoom", root, false);
+        room.AddComponent<ChangeroomSoundControl>();
+        GameControl game = Obj("GameControl", root).AddComponent<GameControl>();
+        game.changeRoom = room;
+        game.outfits = new[] { Clothes("Outfit0"), Clothes("Outfit1"), Clothes("Outfit2") };
+        game.eyes = Enumerable.Range(0, 3).Select(i => new EyesSprites { eyeL = new Sprite("Eye" + i + "L"), eyeR = new Sprite("Eye" + i + "R") }).ToArray();
+        game.previewChar = Character("Preview", room, true);
+        game.previewHairs = Objs("Hair", game.previewChar.gameObject, 3);
+        game.previewLips = Objs("Lips", game.previewChar.gameObject, 3);
+        game.previewEyeLRend = Obj("EyeL", game.previewChar.gameObject).AddComponent<SpriteRenderer>();
+        game.previewEyeRRend = Obj("EyeR", game.previewChar.gameObject).AddComponent<SpriteRenderer>();
+        game.mainChar = inna;
+        game.mainCharHairs = innaHairs;
+        game.mainCharLips = innaLips;
+        game.mainCharEyeLRend = Obj("EyeL", story.innaChar).AddComponent<SpriteRenderer>();
+        game.mainCharEyeRRend = Obj("EyeR", story.innaChar).AddComponent<SpriteRenderer>();
+        game.activeButton = new Sprite("TabActive");
+        game.inactiveButton = new Sprite("TabInactive");
+        string[] tabNames = { "Hair", "Outfit", "Lips" };
+        game.buttons = tabNames.Select(n => Picture(n + "TabButton", room)).ToArray();
+        game.tabs = tabNames.Select(n => Obj(n + "Tab", room)).ToArray();
+        for (int t = 0; t < 3; t++)
+        {
+            ChangeMenuItemSwap swap = Obj(tabNames[t] + "Swap", game.tabs[t]).AddComponent<ChangeMenuItemSwap>();
+            swap.items = Objs(tabNames[t] + "Item", swap.gameObject, 3);
+            swap.isHair = t == 0;
+            swap.isOutfit = t == 1;
+            swap.isLips = t == 2;
+        }
+        Objs("EyesButton", game.tabs[2], 3);
+        Label("Continue", room, "Continue", "CONTINUE");
+
         // Native ads, the Android callbacks' targets and the store.
         NativeADControl ads = Obj("NativeADControl", root).AddComponent<NativeADControl>();
         ads._crossPromos = new[] { "Dream Wedding", "Royal Ball", "Campus Love" }
@@ -341,6 +343,7 @@ public static class Scene
         ads._shopMenuAd = AdUnit("ShopAd", menu.shopPanel);
         ads._bookUnits = new[] { AdUnit("BookAd1", menu.chapterMenu), AdUnit("BookAd2", menu.chapterMenu) };
         Obj("AdManager", root).AddComponent<AdManager>();
+        foreach (int i in Enumerable.Range(1, 5)) UnityEngine.Purchasing.UnityPurchasing.localizedPrices["art_" + i] = "$" + (i * 2 - 1) + ".99";
         Obj("Purchaser", root).AddComponent<Purchaser>();
         Obj("TextManager", root).AddComponent<TextManager>();
 

@@ -102,6 +102,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed) throw new MissingReferenceException("The GameObject '" + name + "' has been destroyed but you are still trying to access it.");
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
@@ -121,6 +122,11 @@ namespace UnityEngine
         {
             return Engine.objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Component : Object

@@ -112,7 +112,8 @@ public static class Program
         if (swap == null) throw new ArgumentException(args[0] + " is not shown");
         float y = Screen.height * 0.3f;
         swap.OnPointerDown(new PointerEventData { position = new Vector2(float.Parse(args[1]), y) });
-        swap.OnEndDrag(new PointerEventData { position = new Vector2(float.Parse(args[2]), y) });
+        // Without movement it is a tap: no drag follows the press.
+        if (args[1] != args[2]) swap.OnEndDrag(new PointerEventData { position = new Vector2(float.Parse(args[2]), y) });
     }
 
     // The Java side's part when a native ad loads: it writes the ad image where SetNativeAdsPath

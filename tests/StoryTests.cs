@@ -172,7 +172,7 @@ public class StoryTests : GameRun
         Assert.False(Find("Scene/ChangeRoom/HairTab").activeSelf);
         Assert.Contains("error", Run("swipe HairSwap 100 300"));
         Run("GameControl.ChangeEyes 1");
-        Assert.True(Find("Scene/ChangeRoom/Preview/Hair2").activeSelf);
+        Assert.True(Find("Scene/ChangeRoom/Preview/Hair1").activeSelf);
         Assert.Equal("Outfit2Body", Get<SpriteRenderer>("Scene/ChangeRoom/Preview/Body").sprite.name);
         Assert.True(Find("Scene/ChangeRoom/Preview/Lips0").activeSelf);
         Assert.Equal("Eye1R", Get<SpriteRenderer>("Scene/ChangeRoom/Preview/EyeL").sprite.name);
@@ -181,14 +181,14 @@ public class StoryTests : GameRun
         Run("GameControl.ContinueStory");
         Assert.False(Find("Scene/ChangeRoom").activeSelf);
         Assert.Equal("mainMenuAudio", music.clip.name);
-        Assert.Equal((2, 2, 0, 1), (PlayerPrefs.GetInt("lastUsedHair"), PlayerPrefs.GetInt("lastUsedOutfit"), PlayerPrefs.GetInt("lastUsedLips"), PlayerPrefs.GetInt("lastUsedEyes")));
-        Assert.True(Find("Scene/Background/Inna/Hair2").activeSelf);
+        Assert.Equal((1, 2, 0, 1), (PlayerPrefs.GetInt("lastUsedHair"), PlayerPrefs.GetInt("lastUsedOutfit"), PlayerPrefs.GetInt("lastUsedLips"), PlayerPrefs.GetInt("lastUsedEyes")));
+        Assert.True(Find("Scene/Background/Inna/Hair1").activeSelf);
         Assert.Equal("Outfit2Body", Get<SpriteRenderer>("Scene/Background/Inna/Body").sprite.name);
         Assert.Equal("Eye1R", Get<SpriteRenderer>("Scene/Background/Inna/EyeL").sprite.name);
         Assert.Equal("Walk", ChapterScript.currentPassage.name);
 
         Run("GameControl.ChangeHair 0", "GameControl.ChangeOutfit 1", "GameControl.EquipDefaultClothes");
-        Assert.True(Find("Scene/ChangeRoom/Preview/Hair2").activeSelf);
+        Assert.True(Find("Scene/ChangeRoom/Preview/Hair1").activeSelf);
         Assert.Equal("Outfit2Body", Get<SpriteRenderer>("Scene/ChangeRoom/Preview/Body").sprite.name);
     }
 

@@ -31,6 +31,8 @@ public static class Program
             Console.WriteLine("> " + line);
             Console.Write(Run(line));
         }
+        // The app quits: Unity saves PlayerPrefs.
+        PlayerPrefs.Save();
         return 0;
     }
 

@@ -348,12 +348,14 @@ namespace UnityEngine
             }
         }
 
+#pragma warning disable SYSLIB0050 // the [Serializable] flag is what Unity's serializer reads
         static bool IsSerializable(Type t)
         {
             return !t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
                 && (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly
                 && (t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null);
         }
+#pragma warning restore SYSLIB0050
 
         // Instantiate: copies the tree, then points every reference into it at the copy.
         internal static Object Clone(Object original)

@@ -112,10 +112,10 @@ public static class Program
         GameObject go = GameObject.Find(args[0]);
         ChangeMenuItemSwap swap = go == null ? null : go.GetComponent<ChangeMenuItemSwap>();
         if (swap == null) throw new ArgumentException(args[0] + " is not shown");
-        float y = Screen.height * 0.3f;
-        swap.OnPointerDown(new PointerEventData { position = new Vector2(float.Parse(args[1]), y) });
+        float y = Screen.height * 0.3f, from = float.Parse(args[1]), to = float.Parse(args[2]);
+        swap.OnPointerDown(new PointerEventData { position = new Vector2(from, y) });
         // Without movement it is a tap: no drag follows the press.
-        if (args[1] != args[2]) swap.OnEndDrag(new PointerEventData { position = new Vector2(float.Parse(args[2]), y) });
+        if (from != to) swap.OnEndDrag(new PointerEventData { position = new Vector2(to, y) });
     }
 
     // The Java side's part when a native ad loads: it writes the ad image where SetNativeAdsPath

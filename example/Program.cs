@@ -88,7 +88,7 @@ public static class Program
         int dot = target.LastIndexOf('.');
         if (dot < 0) throw new ArgumentException("unknown command " + target);
         string[] typeAndObject = target.Substring(0, dot).Split('@');
-        Type type = typeof(MainMenuScript).Assembly.GetType(typeAndObject[0]) ?? typeof(AutoFlip).Assembly.GetType(typeAndObject[0]);
+        Type type = typeof(MainMenuScript).Assembly.GetType(typeAndObject[0]);
         if (type == null) throw new ArgumentException("no component " + typeAndObject[0]);
         MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1));
         if (method == null) throw new ArgumentException("no handler " + target);

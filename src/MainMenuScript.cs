@@ -668,7 +668,7 @@ public class MainMenuScript : MonoBehaviour
 
 			if (System.DateTime.Now > unlockTime)
 			{
-				chapterButtons[chapterOnTimerId].transform.Find("Lock").gameObject.SetActive(false);
+				chapterButtons[chapterOnTimerId].transform.Find("Timer").gameObject.SetActive(false);
 				refresh = false;
 				PlayerPrefs.SetInt("hasActiveTimer", 0);
 			}

@@ -245,6 +245,15 @@ public class StoryTests : GameRun
         Assert.False(Find("Scene/Canvas/TimerPanel").activeSelf);
         Assert.NotNull(GameObject.Find("enChapter2(Clone)"));
 
+        UnlockChapter2(DateTime.Now.AddSeconds(1));
+        Relaunch();
+        Run("MainMenuScript.ShowChaptersMenu", "ChapterControl.SwapChapters", "MainMenuScript.CheckUnlockedChapters");
+        Assert.True(Find("Scene/Canvas/ChapterMenu/Chapter2/Timer").activeSelf);
+        System.Threading.Thread.Sleep(1100);
+        Run("wait 1", "ChapterControl.StartChapter 1");
+        Assert.False(Find("Scene/Canvas/TimerPanel").activeSelf);
+        Assert.NotNull(GameObject.Find("enChapter2(Clone)"));
+
         PlayerPrefs.SetInt("chapterUnlocked1", 0);
         Run("MainMenuScript.CheckUnlockedChapters");
         Assert.False(Get<Button>("Scene/Canvas/ChapterMenu/Chapter2").interactable);

@@ -6,9 +6,16 @@ using Xunit;
 
 public class StoryTests : GameRun
 {
+    /// <summary>The menu's Play button.</summary>
+    static void ShowChapterMenu()
+    {
+        Run("MainMenuScript.ShowChaptersMenu", "ChapterControl.SwapChapters", "MainMenuScript.CheckUnlockedChapters");
+    }
+
     static void StartChapter(int id)
     {
-        Run("MainMenuScript.ShowChaptersMenu", "ChapterControl.SwapChapters", "MainMenuScript.CheckUnlockedChapters", "ChapterControl.StartChapter " + id);
+        ShowChapterMenu();
+        Run("ChapterControl.StartChapter " + id);
     }
 
     /// <summary>Opens chapter 1 at a saved passage through the continue panel.</summary>
@@ -245,9 +252,9 @@ public class StoryTests : GameRun
         Assert.False(Find("Scene/Canvas/TimerPanel").activeSelf);
         Assert.NotNull(GameObject.Find("enChapter2(Clone)"));
 
-        UnlockChapter2(DateTime.Now.AddSeconds(1));
         Relaunch();
-        Run("MainMenuScript.ShowChaptersMenu", "ChapterControl.SwapChapters", "MainMenuScript.CheckUnlockedChapters");
+        UnlockChapter2(DateTime.Now.AddSeconds(1));
+        ShowChapterMenu();
         Assert.True(Find("Scene/Canvas/ChapterMenu/Chapter2/Timer").activeSelf);
         System.Threading.Thread.Sleep(1100);
         Run("wait 1", "ChapterControl.StartChapter 1");

@@ -87,6 +87,9 @@ public static class Program
     {
         int dot = target.LastIndexOf('.');
         if (dot < 0) throw new ArgumentException("unknown command " + target);
+        // A tap on a button that is not interactable runs nothing.
+        if (Scene.OnClick.TryGetValue(target + " " + arg, out UnityEngine.UI.Button button) && !button.interactable)
+            throw new ArgumentException(button.name + " is not interactable");
         string[] typeAndObject = target.Substring(0, dot).Split('@');
         Type type = typeof(MainMenuScript).Assembly.GetType(typeAndObject[0]);
         if (type == null) throw new ArgumentException("no component " + typeAndObject[0]);

@@ -1,6 +1,7 @@
 // Does the Unity editor's part: builds the scenes with every object and inspector field that the
 // scripts read, and imports the chapters into prefabs as saving them in the editor does.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -12,6 +13,8 @@ public static class Scene
 {
     public static readonly string SourceFolder = FindSource();
     static bool imported;
+    /// <summary>The command each button's On Click runs, and the button.</summary>
+    public static Dictionary<string, Button> OnClick = new Dictionary<string, Button>();
 
     static string FindSource()
     {
@@ -243,6 +246,7 @@ public static class Scene
         Obj("Book", menu.chapterMenu).AddComponent<AutoFlip>();
         menu.chapterButtons = new[] { ChapterButton("Chapter1", menu.chapterMenu), ChapterButton("Chapter2", menu.chapterMenu) };
         menu.chapterButtons[0].transform.Find("Lock").gameObject.SetActive(false);
+        OnClick = Enumerable.Range(0, menu.chapterButtons.Length).ToDictionary(i => "ChapterControl.StartChapter " + i, i => menu.chapterButtons[i]);
 
         menu.gameMenu = Obj("GameMenu", canvas);
         menu.watchVideoButton = Picture("VideoButton", menu.gameMenu);

@@ -87,10 +87,10 @@ public static class Program
     {
         int dot = target.LastIndexOf('.');
         if (dot < 0) throw new ArgumentException("unknown command " + target);
-        // A tap on a button that is not interactable runs nothing.
-        if (Scene.OnClick.TryGetValue(target + " " + arg, out UnityEngine.UI.Button button) && !button.interactable)
-            throw new ArgumentException(button.name + " is not interactable");
         string[] typeAndObject = target.Substring(0, dot).Split('@');
+        // A tap on a button that is not interactable runs nothing, whichever object names the handler.
+        if (Scene.OnClick.TryGetValue(typeAndObject[0] + target.Substring(dot) + " " + arg, out UnityEngine.UI.Button button) && !button.interactable)
+            throw new ArgumentException(button.name + " is not interactable");
         Type type = typeof(MainMenuScript).Assembly.GetType(typeAndObject[0]);
         if (type == null) throw new ArgumentException("no component " + typeAndObject[0]);
         MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1));

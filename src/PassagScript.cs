@@ -136,6 +136,8 @@ public class PassagScript : MonoBehaviour
         else if (optionsHolder == null) {
             animateText = true;
             checkForInput = true;
+            // Typing starts from an empty line, so a passage shown again doesn't add to its old text.
+            contentDisplay.text = string.Empty;
             //need to check different animation for arabic letters
             if (isArabic) {
                 StartCoroutine(AnimateTextArabic());

@@ -90,6 +90,12 @@ public class StoryTests : GameRun
         Assert.Equal("SAD", Get<Animator>("Scene/Background/Lily").state);
         Run("wait 0.2");
         Assert.Equal(3f, Camera.main.transform.position.x);
+
+        // A passage shown again, as a link back to it would, types its line afresh.
+        Find("enChapter1(Clone)/Phone").SetActive(false);
+        Find("enChapter1(Clone)/Morning").SetActive(true);
+        Run("wait 3");
+        Assert.Equal("Good morning, Lily! Today is our first day at the new school.", content.text);
     }
 
     [Fact]

@@ -96,9 +96,15 @@ public class TextManager : MonoBehaviour {
             } else if (lineReader.StartsWith("msgstr \"")) {
                 currentValue = lineReader.Substring(8, lineReader.Length - 9);
             } else if (currentKey != null && currentValue != null) {
-                textTable.Add(currentKey, currentValue);
-                currentValue = null;
-                currentKey = null;
+                // A text line right after msgstr goes on the value's next line; a blank line ends
+                // the entry.
+                if (lineReader.Trim().Length > 0) {
+                    currentValue = currentValue.Length > 0 ? currentValue + "\n" + lineReader : lineReader;
+                } else {
+                    textTable.Add(currentKey, currentValue);
+                    currentValue = null;
+                    currentKey = null;
+                }
             } else {
                 // Any other line is joined with newlines onto the value of lastKey. This assumes
                 // lastKey is set; a null lastKey makes Remove throw.
@@ -112,6 +118,10 @@ public class TextManager : MonoBehaviour {
                     textTable.Add(lastKey, currentValue);
                 }
             }
+        }
+        // The last entry of a file without a trailing blank line.
+        if (currentKey != null && currentValue != null) {
+            textTable.Add(currentKey, currentValue);
         }
         fileReader.Close();
 

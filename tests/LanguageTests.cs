@@ -1,3 +1,4 @@
+using System.IO;
 using ArabicSupport;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,5 +48,18 @@ public class LanguageTests : GameRun
         Assert.Equal("Home", TextManager.GetText("HOME"));
         Assert.Equal("Watch the whole video to earn gems", TextManager.GetText("VIDEO_NOT_FINISHED"));
         Assert.Equal("NO_SUCH_KEY", TextManager.GetText("NO_SUCH_KEY"));
+    }
+
+    [Fact]
+    public void AMultiLineEntryAndALastEntryWithoutABlankLineAreRead()
+    {
+        string resources = Resources.folder;
+        Directory.CreateDirectory(Path.Combine(data, "Languages"));
+        File.WriteAllText(Path.Combine(data, "Languages", "local_te.txt"), "msgid \"RATE\"\nmsgstr \"Rate\"\nus now\n\nmsgid \"HOME\"\nmsgstr \"Home\"");
+        Resources.folder = data;
+        try { Assert.True(TextManager.LoadLanguage("local_te")); }
+        finally { Resources.folder = resources; }
+        Assert.Equal("Rate\nus now", TextManager.GetText("RATE"));
+        Assert.Equal("Home", TextManager.GetText("HOME"));
     }
 }

@@ -158,9 +158,8 @@ public class JsonParserScript : MonoBehaviour
         else
         {
             Debug.Log(www.text);
+            ParseData();
         }
-        // Parsing runs even when the load reported an error.
-        ParseData();
     }
 
     public void ParseData()
@@ -299,12 +298,12 @@ public class JsonParserScript : MonoBehaviour
                 }
 
                 int emotionStart = currentPassage.IndexOf("(");
-                int emotionEnd = currentPassage.IndexOf(")");
+                int emotionEnd = currentPassage.IndexOf(")", emotionStart + 1);
                 // Mood is only read when a link block was found. Otherwise the text is kept whole
-                // and no emotion is assigned.
+                // and no emotion is assigned. A "(" without a ")" after it is no mood.
                 if (linksStart > 0)
                 {
-                    if (emotionStart < 0)
+                    if (emotionStart < 0 || emotionEnd < 0)
                     {
                         passData.emotion = "NORMAL";
                         if (isArabic)

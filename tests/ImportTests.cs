@@ -35,7 +35,7 @@ public class ImportTests : GameRun
         Host.Wait(1.1f);
         Assert.NotNull(GameObject.Find("enChapter2"));
         Host.Wait(7);
-        Assert.Equal(0, GameObject.Find("enChapter8").transform.childCount);
+        Assert.Null(GameObject.Find("enChapter8"));
         Assert.Equal("Start", GameObject.Find("enChapter1").GetComponent<ChapterScript>().firstPassage.name);
         Assert.Equal(14, GameObject.Find("enChapter1").transform.childCount);
 
@@ -58,6 +58,8 @@ public class ImportTests : GameRun
             Passage("C", "Bob: (Sleepy) Zzz\\n\\n[[D]]", "D", "thinking", "knocking"),
             Passage("D", "(Happy) No speaker, Inna\\n\\n[[C]]\\n[[E]]\\n[[end]]", "C,E,end", "CHANGECHARSCLOTHESBALL"),
             Passage("E", "Tommy: (Surprised) Wow\\n\\n[[end]]", "end", "DEFAULTCLOTHES", "INCOMING", "OUTGOING"),
+            Passage("F", "Tommy: Plan B) now (Sad)\\n\\n[[end]]", "end"),
+            Passage("G", "Bob: (sigh Fine\\n\\n[[end]]", "end"),
             Passage("end", "Narrator: The end (for now)", ""));
         Object.FindObjectOfType<RefScript>().frenchNames = new NameSet { Inna = "Ines", Lily = "Lila", Tommy = "Tom", Bob = "Robert", Teacher = "Prof" };
         parser.ImportChapter1();
@@ -90,6 +92,10 @@ public class ImportTests : GameRun
         Assert.Equal(new[] { "C", "E", "end" }, d.options.Select(o => o.text));
         PassagScript e = P("frChapter1", "E");
         Assert.Equal(("SURPRISED", -1), (e.emotion, e.isChangeCharsDefaultClothes));
+
+        // A ")" before the mood, or a "(" that no ")" closes, keeps the text and links.
+        Assert.Equal(("SAD", "Plan B) now"), (P("frChapter1", "F").emotion, P("frChapter1", "F").text));
+        Assert.Equal(("NORMAL", "(sigh Fine", "end"), (P("frChapter1", "G").emotion, P("frChapter1", "G").text, P("frChapter1", "G").links[0]));
 
         PassagScript end = P("frChapter1", "end");
         Assert.Equal(("Narrator", "", "The end (for now)"), (end.charName, end.emotion, end.text));

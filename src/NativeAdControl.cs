@@ -133,14 +133,13 @@ public class NativeADControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Called from the Java side with the serialized content. A missing field leaves the previous
-    /// headline or action text as it was, because the empty catch blocks swallow the index error.
+    /// Called from the Java side with the serialized content. A missing field leaves that text
+    /// empty.
     /// </summary>
     public void GetNativeAdContent(string content)
     {
-        // With RemoveEmptyEntries, "*Buy" yields only "Buy", so that value lands in the headline
-        // slot.
-        string[] stringToRetOb = content.Split(splitChars , System.StringSplitOptions.RemoveEmptyEntries);
+        // Empty fields are kept, so "*Buy" gives an empty headline and "Buy" as the action.
+        string[] stringToRetOb = content.Split(splitChars , System.StringSplitOptions.None);
         try
         {
             headlineContent = stringToRetOb[0];
@@ -155,6 +154,7 @@ public class NativeADControl : MonoBehaviour {
         }
         catch
         {
+            callToActionContent = string.Empty;
         }
 
         try
@@ -182,7 +182,9 @@ public class NativeADControl : MonoBehaviour {
         {
             // Pivot (0.5, 0.5) centers the sprite, and 100 pixels per unit matches Unity's default
             // import setting.
-            nativeAdTexture = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5F, 0.5F), 100.0F);
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            nativeAdTexture = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5F, 0.5F), 100.0F);
         }
         else
         {

@@ -98,6 +98,6 @@ public class ShopTests : GameRun
         Run("NativeADUnit@MainMenuAd.AdInfo", "NativeADControl.GetNativeAdContent *Buy");
         Assert.Equal("https://support.google.com/adsense/troubleshooter/1631343", Application.openedURLs.Last());
         Run("MainMenuScript.ShowSettingsMenu");
-        Assert.Equal(("Buy", "Open"), (Get<Text>("Scene/Canvas/SettingsMenu/SettingsAd/Headline").text, Get<Text>("Scene/Canvas/SettingsMenu/SettingsAd/Action").text));
+        Assert.Equal(("", "Buy"), (Get<Text>("Scene/Canvas/SettingsMenu/SettingsAd/Headline").text, Get<Text>("Scene/Canvas/SettingsMenu/SettingsAd/Action").text));
     }
 }

@@ -11,11 +11,13 @@ public class DailyChallangeScript : MonoBehaviour
 
     public int[] rewards;
     int currentReward;
-    static bool didCollect;
+    bool didCollect;
 
     public void Start ()
     {        
             string lastCollect = PlayerPrefs.GetString("lastCollect");        
+        // A weekday comes round again each week, so a collection more than a day ago is a missed day.
+        if (PlayerPrefs.HasKey("lastCollectDate") && (DateTime.Now.Date - DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("lastCollectDate")))).Days > 1) { lastCollect = string.Empty; }
 
         if (lastCollect == DateTime.Now.DayOfWeek.ToString())
         {
@@ -140,6 +142,7 @@ public class DailyChallangeScript : MonoBehaviour
         
         didCollect = true;
         PlayerPrefs.SetString("lastCollect", DateTime.Now.DayOfWeek.ToString());
+        PlayerPrefs.SetString("lastCollectDate", DateTime.Now.Date.ToBinary().ToString());
         MainMenuScript.totalGems += rewards[currentReward];
         MainMenuScript.Instance.RefreshGemDisplay(0);
         dailyButtonAnimators[currentReward].enabled = true;

@@ -103,7 +103,7 @@ public class RefScript : MonoBehaviour {
     /// does nothing.
     /// </summary>
     public void ActivateItem(string s) {
-        if (s == currentActiveBg) return;
+        if (s.ToUpper() == currentActiveBg) return;
         
         // ri is not read anywhere in this method.
         int ri = UnityEngine.Random.Range(0, 25);

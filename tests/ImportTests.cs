@@ -94,8 +94,10 @@ public class ImportTests : GameRun
         Assert.Equal(("SURPRISED", -1), (e.emotion, e.isChangeCharsDefaultClothes));
 
         // A ")" before the mood, or a "(" that no ")" closes, keeps the text and links.
-        Assert.Equal(("SAD", "Plan B) now"), (P("frChapter1", "F").emotion, P("frChapter1", "F").text));
-        Assert.Equal(("NORMAL", "(sigh Fine", "end"), (P("frChapter1", "G").emotion, P("frChapter1", "G").text, P("frChapter1", "G").links[0]));
+        PassagScript f = P("frChapter1", "F");
+        Assert.Equal(("SAD", "Plan B) now"), (f.emotion, f.text));
+        PassagScript g = P("frChapter1", "G");
+        Assert.Equal(("NORMAL", "(sigh Fine", "end"), (g.emotion, g.text, g.links[0]));
 
         PassagScript end = P("frChapter1", "end");
         Assert.Equal(("Narrator", "", "The end (for now)"), (end.charName, end.emotion, end.text));

@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class vibrateScr : MonoBehaviour {
 
-
-    public vibrateScr()
-    {
-    }
-
     /// <summary>
     /// Meant to be called from an animation event, so it forwards to the shared game control rather
     /// than vibrating itself.

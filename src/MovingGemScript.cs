@@ -20,7 +20,7 @@ public class MovingGemScript : MonoBehaviour
 		if(isInited == false)
 		{
 			thisR = GetComponent<RectTransform>();
-			startPosition = (Vector3)thisR.anchoredPosition;
+			startPosition = thisR.anchoredPosition;
 			gameObject.SetActive(false);
 			isInited = true;
 
@@ -49,7 +49,7 @@ public class MovingGemScript : MonoBehaviour
 			time += Time.deltaTime;
 			// Each frame feeds the current position back in as the curve start, so the gem eases
 			// toward the target and not along one fixed curve.
-			thisR.position = (Vector3)GetPoint(thisR.position, midPosition.position, whereToMove.position, time);
+			thisR.position = GetPoint(thisR.position, midPosition.position, whereToMove.position, time);
 
 			// Exact equality holds once time reaches 1, since the clamped curve then returns the
 			// target itself.

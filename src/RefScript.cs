@@ -105,8 +105,6 @@ public class RefScript : MonoBehaviour {
     public void ActivateItem(string s) {
         if (s.ToUpper() == currentActiveBg) return;
         
-        // ri is not read anywhere in this method.
-        int ri = UnityEngine.Random.Range(0, 25);
         s = s.ToUpper();
 
         //characters

@@ -55,12 +55,8 @@ public class NativeADControl : MonoBehaviour {
         mainMenuAd = _mainMenuAd;
         settingsMenuAd = _settingsMenuAd;
         shopMenuAd = _shopMenuAd;
-        // The new array is replaced at once by the inspector array, so both statics share the
-        // inspector arrays.
-        bookUnits = new NativeADUnit[_bookUnits.Length];
         bookUnits = _bookUnits;
 
-        crossPromos = new CrossPromo[_crossPromos.Length];
         crossPromos = _crossPromos;
 
         nativeAdsPath = Application.persistentDataPath + "/NativeAds";
@@ -139,10 +135,10 @@ public class NativeADControl : MonoBehaviour {
     public void GetNativeAdContent(string content)
     {
         // Empty fields are kept, so "*Buy" gives an empty headline and "Buy" as the action.
-        string[] stringToRetOb = content.Split(splitChars , System.StringSplitOptions.None);
+        string[] contentFields = content.Split(splitChars , System.StringSplitOptions.None);
         try
         {
-            headlineContent = stringToRetOb[0];
+            headlineContent = contentFields[0];
         }
         catch
         {
@@ -150,7 +146,7 @@ public class NativeADControl : MonoBehaviour {
 
         try
         {
-            callToActionContent = stringToRetOb[1];
+            callToActionContent = contentFields[1];
         }
         catch
         {
@@ -173,9 +169,8 @@ public class NativeADControl : MonoBehaviour {
     IEnumerator FetchImage(string imageName)
     {
         
-        WWW www;
-            www = new WWW("file:///" + nativeAdsPath + "/" + imageName + ".png");
-            Debug.Log("trying location :" + www.url);
+        WWW www = new WWW("file:///" + nativeAdsPath + "/" + imageName + ".png");
+        Debug.Log("trying location :" + www.url);
         
         yield return www;
         if (string.IsNullOrEmpty(www.error))

@@ -48,7 +48,7 @@ public class AudioManager : MonoBehaviour {
     [Header("BookEffects")]
     public AudioClip[] flipSnds;
 
-    AudioClip tmpAudioClipRef;
+    AudioClip musicBeforeChangeroom;
 
     void Awake()
     {
@@ -338,7 +338,7 @@ public class AudioManager : MonoBehaviour {
         if (musicAsrc.clip != changeroomBgMusic)
         {
             // The room track is remembered so StopChangeroomBgMusic can go back to it.
-            tmpAudioClipRef = musicAsrc.clip;
+            musicBeforeChangeroom = musicAsrc.clip;
             musicAsrc.clip = changeroomBgMusic;
             if (!musicAsrc.isPlaying)
                 musicAsrc.Play();
@@ -354,9 +354,9 @@ public class AudioManager : MonoBehaviour {
         if (!isAudioOn)
             return;
 
-        if (musicAsrc.clip != tmpAudioClipRef)
+        if (musicAsrc.clip != musicBeforeChangeroom)
         {
-            musicAsrc.clip = tmpAudioClipRef;
+            musicAsrc.clip = musicBeforeChangeroom;
             if (!musicAsrc.isPlaying)
                 musicAsrc.Play();
         }

@@ -27,7 +27,7 @@ public class JsonParserScript : MonoBehaviour
     GameObject parent;
     public static Font fontToUse;
 
-    public static NameSet tmp;
+    public static NameSet languageNames;
 
 
     public static bool isArabic = false;
@@ -411,42 +411,42 @@ public class JsonParserScript : MonoBehaviour
     string ReplaceNames(string lng, string text)
     {
         RefScript refScript = FindObjectOfType<RefScript>();
-        tmp = new NameSet();
+        languageNames = new NameSet();
         switch (lng)
         {
             case "en":
-                tmp = refScript.englishNames;
+                languageNames = refScript.englishNames;
                 break;
             case "it":
-                tmp = refScript.italianNames;
+                languageNames = refScript.italianNames;
                 break;
             case "fr":
-                tmp = refScript.frenchNames;
+                languageNames = refScript.frenchNames;
                 break;
             case "tr":
-                tmp = refScript.turkishNames;
+                languageNames = refScript.turkishNames;
                 fontToUse = (Font)Resources.Load("roboto-regular", typeof(Font));
                 break;
             case "ru":
-                tmp = refScript.rusianNames;
+                languageNames = refScript.rusianNames;
                 break;
             case "de":
-                tmp = refScript.germanNames;
+                languageNames = refScript.germanNames;
                 break;
             case "pt":
-                tmp = refScript.portugeseNames;
+                languageNames = refScript.portugeseNames;
                 break;
             case "es":
-                tmp = refScript.spanishNames;
+                languageNames = refScript.spanishNames;
                 break;
         }
         // Replacements run in order, so a translated name that contains a later default name would
         // be replaced again.
-        text = text.Replace(refScript.defaultNames.Inna, tmp.Inna);
-        text = text.Replace(refScript.defaultNames.Lily, tmp.Lily);
-        text = text.Replace(refScript.defaultNames.Tommy, tmp.Tommy);
-        text = text.Replace(refScript.defaultNames.Bob, tmp.Bob);
-        text = text.Replace(refScript.defaultNames.Teacher, tmp.Teacher);
+        text = text.Replace(refScript.defaultNames.Inna, languageNames.Inna);
+        text = text.Replace(refScript.defaultNames.Lily, languageNames.Lily);
+        text = text.Replace(refScript.defaultNames.Tommy, languageNames.Tommy);
+        text = text.Replace(refScript.defaultNames.Bob, languageNames.Bob);
+        text = text.Replace(refScript.defaultNames.Teacher, languageNames.Teacher);
 
         return text;
 

@@ -17,7 +17,11 @@ public class DailyChallangeScript : MonoBehaviour
     {        
             string lastCollect = PlayerPrefs.GetString("lastCollect");        
         // A weekday comes round again each week, so a collection more than a day ago is a missed day.
-        if (PlayerPrefs.HasKey("lastCollectDate") && (DateTime.Now.Date - DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("lastCollectDate")))).Days > 1) { lastCollect = string.Empty; }
+        if (PlayerPrefs.HasKey("lastCollectDate")
+            && (DateTime.Now.Date - DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("lastCollectDate")))).Days > 1)
+        {
+            lastCollect = string.Empty;
+        }
 
         if (lastCollect == DateTime.Now.DayOfWeek.ToString())
         {

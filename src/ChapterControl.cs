@@ -68,7 +68,7 @@ public class ChapterControl : MonoBehaviour {
 	//Continue chapter
 	public void ContinueChapter() {
 
-		currentChapter = Instantiate(importedChapters.chapters[currentChapterID]) as GameObject;
+		currentChapter = Instantiate(importedChapters.chapters[currentChapterID]);
 
 		currentChapter.GetComponent<Canvas>().worldCamera = Camera.main;
 
@@ -93,7 +93,7 @@ public class ChapterControl : MonoBehaviour {
 
 	public void StartOverChapter() {
 
-		currentChapter = Instantiate(importedChapters.chapters[currentChapterID]) as GameObject;
+		currentChapter = Instantiate(importedChapters.chapters[currentChapterID]);
 
 		currentChapter.GetComponent<Canvas>().worldCamera = Camera.main;
 		currentChapter.GetComponent<ChapterScript>().StartOver();

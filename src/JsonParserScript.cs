@@ -185,7 +185,7 @@ public class JsonParserScript : MonoBehaviour
             desiredString = ReplaceNames(chaptersToImport, desiredString);
         
         _data = JsonMapper.ToObject(desiredString);
-        parent = Instantiate(passageParent) as GameObject;
+        parent = Instantiate(passageParent);
         parent.GetComponent<Canvas>().worldCamera = Camera.main;
         parent.name = chapterName;
         GetPassages();
@@ -202,7 +202,7 @@ public class JsonParserScript : MonoBehaviour
         JsonData data = _data["passages"];
         for (int i = 0; i < data.Count; i++)
         {
-            GameObject passageobj = Instantiate(passagePrefab) as GameObject;
+            GameObject passageobj = Instantiate(passagePrefab);
             PassagScript passData = passageobj.GetComponent<PassagScript>();
             // Passage names must be unique and one must be "START", which is matched
             // case-insensitively further down.
